@@ -16,6 +16,6 @@ public class L_Audio : MonoBehaviour
 
     void Load()
     {
-
+        Source.clip = LanguageController.Instance.GetAudio(ID);
     }
 }

@@ -16,6 +16,6 @@ public class L_Image : MonoBehaviour
 
     void Load()
     {
-
+        Img.sprite = LanguageController.Instance.GetImage(ID);
     }
 }

@@ -51,7 +51,7 @@ public class SystemBootManager : MonoBehaviour {
 	/// <summary>
 	/// sends the initation magicpacket.
 	/// </summary>
-	public static bool BootSmartwallSystem() {
+	public static bool BootDaltabexSystem() {
 		bool success = false;
 		UdpClient udpClient = new UdpClient();
 		byte[] packet = new byte[102];

@@ -48,6 +48,7 @@ public class MenuController : MonoBehaviour {
 	List<short> _Pins;
 
     public byte DetectDistance = 250;
+    public byte DSoftStatus;
     public bool IsCallibrated = true;
 
 	public WarningPopup _CallibrationWarning;
@@ -347,6 +348,11 @@ public class MenuController : MonoBehaviour {
     public void RecieveBallSize(byte dist) {
         BallSizeSetup = true;
         DetectDistance = dist;
+    }
+
+
+    public void RecieveDSoftStatus(byte status) {
+        DSoftStatus = status;
     }
 
 

@@ -47,6 +47,7 @@ public class AdminView : View {
 	
 	
 	public void T_Pin_Clicked(GameObject sender) {
+		_SelectedPin = sender.GetComponent<Text>();
 	}
 	
 	public void BT_PinClear_Click() {
