@@ -27,8 +27,11 @@ class CentralGateway
 
     public static string serverIp;
 
+    string _BroadcastAddress;
+
     public CentralGateway()
     {
+        _BroadcastAddress = PlayerPrefs.GetString("BroadcastAddress", "255.255.255.255");
         StartConnecting();
     }
 
@@ -92,7 +95,7 @@ class CentralGateway
 
         try
         {
-            udpC.Send(send_bytes, 1, new IPEndPoint(IPAddress.Broadcast, 2235));
+            udpC.Send(send_bytes, 1, new IPEndPoint(IPAddress.Parse(_BroadcastAddress), 2235));
             if (udpC.Receive(ref anyIP)[0] == 24)
             {
                 serverIP = anyIP.Address.ToString();
@@ -650,7 +653,7 @@ class CentralGateway
                 {
                     SystemBootManager.SetMacAddress(Encoding.ASCII.GetString(payload, 1, 17));
                 });
-                usedBytes += 12;
+                usedBytes += 17;
 
                 break;
 
@@ -686,6 +689,7 @@ class CentralGateway
                 {
                     MenuController.Instance.RecieveOffset(payload[1]);
                 });
+                usedBytes += 1;
                 break;
 
             case 0x0d:
@@ -698,6 +702,7 @@ class CentralGateway
                 {
                     MenuController.Instance.RecieveBallSize(payload[1]);
                 });
+                usedBytes += 1;
                 break;
 
             case 0x0e:
@@ -710,6 +715,7 @@ class CentralGateway
                 {
                     MenuController.Instance.RecieveDSoftStatus(payload[1]);
                 });
+                usedBytes += 1;
                 break;
 
             case 0x01: //ignore this

@@ -14,10 +14,16 @@ public class SystemBootManager : MonoBehaviour {
 	static string MacAdressOfServer = string.Empty;
 
 	/// <summary>
+	/// address the magicpacket is sent to
+	/// </summary>
+	static string BroadcastAddress;
+
+	/// <summary>
 	/// Awake this instance and retrieving the mac address from local memory
 	/// </summary>
 	void Awake() {
 		MacAdressOfServer = PlayerPrefs.GetString("ServerMac", string.Empty);
+		BroadcastAddress = PlayerPrefs.GetString("BroadcastAddress", "255.255.255.255");
 		Debug.Log (MacAdressOfServer);
 	}
 	
@@ -90,7 +96,7 @@ public class SystemBootManager : MonoBehaviour {
 
 			
 			try {
-				udpClient.Send(packet, packet.Length, new IPEndPoint(IPAddress.Broadcast, 3));
+				udpClient.Send(packet, packet.Length, new IPEndPoint(IPAddress.Parse(BroadcastAddress), 3));
 				success = true;
 			} catch (Exception) {}
 		}
