@@ -24,7 +24,7 @@ public class PublicPanel : MonoBehaviour{
                 T_BeamerStatus.text += " COOL";
                 break;
             case 3:
-                T_BeamerStatus.text += " COOL";
+                T_BeamerStatus.text += " BOOT";
                 break;
             default:
                 break;
