@@ -54,10 +54,10 @@ public class Central : IDisposable
         });
         Run(() =>
         {
-            while (true)
+            IPEndPoint from = null;
+            byte[] packet;
+            while ((packet = wake.Receive(ref from)).Length > 0)
             {
-                IPEndPoint from = null;
-                byte[] packet = wake.Receive(ref from);
                 Write(packet.Length == 102 ? "<- wake-on-lan for " + BitConverter.ToString(packet, 6, 6) : "<- malformed wake-on-lan packet");
             }
         });

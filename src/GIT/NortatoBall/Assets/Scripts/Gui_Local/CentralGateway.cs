@@ -125,7 +125,10 @@ class CentralGateway
             {
                 SendMessage(_Queue.Dequeue());
             }
-            MenuController.Instance.ConnectedToCentral();
+            MenuController.RunMethodOnMainThread(delegate
+            {
+                MenuController.Instance.ConnectedToCentral();
+            });
         }
         catch (SocketException e)
         {
