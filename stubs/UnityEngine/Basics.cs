@@ -60,11 +60,9 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static event Action<string> Logged = Console.WriteLine;
+        public static void Log(object message) => Console.WriteLine(message);
 
-        public static void Log(object message) => Logged(message?.ToString());
-
-        public static void LogException(Exception e) => Logged(e.GetType().Name + ": " + e.Message);
+        public static void LogException(Exception e) => Console.WriteLine(e.GetType().Name + ": " + e.Message);
     }
 
     public static class Application

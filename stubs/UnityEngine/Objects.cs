@@ -12,8 +12,6 @@ namespace UnityEngine
     {
         public virtual string name { get; set; }
 
-        public override string ToString() => name;
-
         /// Copies a game object (or the object of a component) with its children; references inside the
         /// copy point at the copy, as Unity's Instantiate does.
         public static T Instantiate<T>(T original) where T : Object
