@@ -51,7 +51,7 @@ public static class Scene
         Keypad(menu._LockView);
 
         MainView main = menu._MainMenuView = Add<MainView>(root, "MainView", false);
-        Label(main.transform, "T_Title", "", 0);
+        Label(main.transform, "T_Title", "Choose a game", 0);
         L_Image title = Add<L_Image>(main.transform, "I_Title");
         title.Img = title.gameObject.AddComponent<Image>();
         L_Audio voice = Add<L_Audio>(main.transform, "Voice");
@@ -85,11 +85,11 @@ public static class Scene
 
         GameView game = menu._GameView = Add<GameView>(root, "GameView", false);
         Btn(main.transform, "BT_Game", game.Show);
-        Label(game.transform, "T_PlayersLabel", "", 3);
+        Label(game.transform, "T_PlayersLabel", "Players", 3);
         game.S_Players = Add<Slider>(game.transform, "S_Players");
         game.S_Players.onValueChanged.AddListener(game.ChangePlayers);
         game.T_Players = Label(game.transform, "T_Players", "");
-        Label(game.transform, "T_DificultyLabel", "", 4);
+        Label(game.transform, "T_DificultyLabel", "Difficulty", 4);
         game.S_Dificulty = Add<Slider>(game.transform, "S_Dificulty");
         game.S_Dificulty.onValueChanged.AddListener(game.ChangeDificulty);
         game.T_Dificulty = Label(game.transform, "T_Dificulty", "");
@@ -219,9 +219,9 @@ public static class Scene
 
     static void Keypad(LockView view)
     {
-        Label(view.transform, "T_EnterPin", "", 1);
+        Label(view.transform, "T_EnterPin", "Enter your PIN", 1);
         view.KeyPadDisplayText = Label(view.transform, "T_Display", "");
-        view.T_Incorrect = Label(view.transform, "T_Incorrect", "", 2).gameObject;
+        view.T_Incorrect = Label(view.transform, "T_Incorrect", "Incorrect PIN", 2).gameObject;
         view.T_Correct = Label(view.transform, "T_Correct", "Correct").gameObject;
         Keypad(view.transform, view.KeyPadNr_Click, view.KeyPadDel_Click);
     }
