@@ -94,7 +94,11 @@ sealed class Rig : IDisposable
     /// Ends the scene's connections for good, as quitting the app would, so they don't reach the next test.
     public void Dispose()
     {
-        if (Gateway is object gateway) ((TcpClient)gateway.GetType().GetField("_Central", Private).GetValue(gateway))?.Close();
+        if (Gateway is object gateway)
+        {
+            gateway.GetType().GetField("_HaveConnected", Private).SetValue(gateway, false);
+            ((TcpClient)gateway.GetType().GetField("_Central", Private).GetValue(gateway))?.Close();
+        }
         Transform area = MenuController.Instance._AdminView.CalibrationView.transform;
         ((TcpClient)typeof(ViewPort).GetField("CameraOutput", Private).GetValue(area.GetChild(1).GetComponent<ViewPort>()))?.Close();
         UnityEngine.Object.Destroy(Scene);

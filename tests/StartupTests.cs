@@ -1,3 +1,5 @@
+using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +37,19 @@ public class StartupTests
         Assert.True(rig.Visible("BT_Boot"));
         rig.StartCentral();
         rig.Ready();
+    }
+
+    [Fact]
+    public void WhenTheCentralClosesTheConnectionTheTabletConnectsAgainAtOnce()
+    {
+        using var rig = new Rig();
+        rig.Unlocked();
+        var clients = (List<Socket>)typeof(Central).GetField("_Clients", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(rig.Central);
+        lock (clients) clients.ForEach(c => c.Shutdown(SocketShutdown.Send));
+        rig.Until(() => rig.Logged("tablet connected") == 2, "the new connection");
+        rig.Wait(0.5f);
+        Assert.True(rig.Visible("MainView") && !rig.Visible("LostContactView"));
+        Assert.Equal(1, rig.Logged("<- 06 log issue"));
     }
 
     [Fact]

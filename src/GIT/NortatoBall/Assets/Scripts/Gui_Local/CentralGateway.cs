@@ -37,9 +37,10 @@ class CentralGateway
 
     public void StartConnecting()
     {
-        if (_Central == null)
+        if (_Central == null || _HaveConnected)
         {
             _Central = new TcpClient();
+            _HaveConnected = false;
         }
         //try to connect to central
         _ConnectionAttempts++;
@@ -506,10 +507,8 @@ class CentralGateway
 
                 LogIssue("Local Gui recieved empty message from central.");
             }
-            else
-            {
-                StartConnecting();
-            }
+            StartConnecting();
+            return;
         }
         AsyncSocketStateContainer newState = new AsyncSocketStateContainer();
         _Central.Client.BeginReceive(newState.Buffer, 0, newState.Buffer.Length, SocketFlags.None, new System.AsyncCallback(RecieveMessage), newState);
