@@ -122,9 +122,12 @@ class CentralGateway
             _ConnectionAttempts = 0;
             AsyncSocketStateContainer c = new AsyncSocketStateContainer();
             _Central.Client.BeginReceive(c.Buffer, 0, c.Buffer.Length, SocketFlags.None, new System.AsyncCallback(RecieveMessage), c);
-            if (_Queue.Count > 0)
+            lock (_Queue)
             {
-                SendMessage(_Queue.Dequeue());
+                if (_Queue.Count > 0)
+                {
+                    SendMessage(_Queue.Dequeue());
+                }
             }
             MenuController.RunMethodOnMainThread(delegate
             {
@@ -424,12 +427,15 @@ class CentralGateway
     
     void SendMessage(byte[] data)
     {
-        if(IsSending)
+        lock (_Queue)
         {
-            _Queue.Enqueue(data);
-            return;
+            if(IsSending)
+            {
+                _Queue.Enqueue(data);
+                return;
+            }
+            IsSending = true;
         }
-        IsSending = true;
 
         Debug.Log(data);
         try
