@@ -7,18 +7,21 @@ using Xunit;
 public class ProtocolTests
 {
     [Fact]
-    public void GatewaySplitsAReadIntoItsMessagesAndDropsATruncatedOne()
+    public void GatewaySplitsAReadIntoItsMessagesAndJoinsOneSplitOverTwoReads()
     {
         using var rig = new Rig();
         rig.Ready();
         rig.Receive(new byte[] { 0x0e, 5, 0x0d, 200, 0x0c, 11, 0x09 }.Concat(Encoding.ASCII.GetBytes("AA-BB-CC-DD-EE-FF")).Concat(new byte[] { 0x05, 3, 0x01, 0x00 }).ToArray());
         rig.Until(() => rig.Logged("<- 06 log issue") == 1, "the truncated message logged");
-        Thread.Sleep(300);
         rig.Wait(0.1f);
         MenuController menu = MenuController.Instance;
         Assert.Equal((5, 200, "11"), (menu.DSoftStatus, menu.DetectDistance, menu._AdminView.DepthView.T_offset.text));
         Assert.Equal("AA-BB-CC-DD-EE-FF", PlayerPrefs.GetString("ServerMac"));
         Assert.Equal(2, menu.CheckPin(1111));
+        rig.Receive(0x02, 0x00, 0x03, 0x00, 0x0c, 12);
+        rig.Wait(0.1f);
+        Assert.Equal((2, 1, "12"), (menu.CheckPin(2), menu.CheckPin(3), menu._AdminView.DepthView.T_offset.text));
+        Thread.Sleep(300);
         Assert.Equal(1, rig.Logged("<- 06 log issue"));
     }
 

@@ -25,6 +25,8 @@ class CentralGateway
 
     bool RequestedCallibration = false;
 
+    byte[] _IncompleteMessage = null; //start of a message whose rest comes with the next read
+
     public static string serverIp;
 
     string _BroadcastAddress;
@@ -120,6 +122,7 @@ class CentralGateway
             _Central.EndConnect(result);
             _HaveConnected = true;
             _ConnectionAttempts = 0;
+            _IncompleteMessage = null;
             AsyncSocketStateContainer c = new AsyncSocketStateContainer();
             _Central.Client.BeginReceive(c.Buffer, 0, c.Buffer.Length, SocketFlags.None, new System.AsyncCallback(RecieveMessage), c);
             lock (_Queue)
@@ -524,12 +527,22 @@ class CentralGateway
     {
 
 
+        if (_IncompleteMessage != null)
+        {
+            byte[] joined = new byte[_IncompleteMessage.Length + recievedBytes];
+            Array.Copy(_IncompleteMessage, joined, _IncompleteMessage.Length);
+            Array.Copy(payload, 0, joined, _IncompleteMessage.Length, recievedBytes);
+            _IncompleteMessage = null;
+            payload = joined;
+            recievedBytes = joined.Length;
+        }
+
         int usedBytes = 1;//plus the opcode
 
         switch (payload[0]) //check opcodes
         {
             case 0x02: //get playarea corners
-                if (IsTruncated(recievedBytes, 1 + 8 * 4))
+                if (IsTruncated(payload, recievedBytes, 1 + 8 * 4))
                 {
                     return;
                 }
@@ -547,7 +560,7 @@ class CentralGateway
 
             case 0x03: //get menu structure
                 //strucutre length(16bits) + strucutre
-                if (IsTruncated(recievedBytes, 3))
+                if (IsTruncated(payload, recievedBytes, 3))
                 {
                     return;
                 }
@@ -557,7 +570,7 @@ class CentralGateway
                     LogIssue("Local Gui recieved invallid message from central.");
                     return;
                 }
-                if (IsTruncated(recievedBytes, 3 + structureLength))
+                if (IsTruncated(payload, recievedBytes, 3 + structureLength))
                 {
                     return;
                 }
@@ -587,7 +600,7 @@ class CentralGateway
                 break;
             case 0x05:
                 //list of pins
-                if (IsTruncated(recievedBytes, 2) || IsTruncated(recievedBytes, 2 + payload[1] * 2))
+                if (IsTruncated(payload, recievedBytes, 2) || IsTruncated(payload, recievedBytes, 2 + payload[1] * 2))
                 {
                     return;
                 }
@@ -606,7 +619,7 @@ class CentralGateway
 
             case 0x06:
                 //checkstatus update
-                if (IsTruncated(recievedBytes, 2))
+                if (IsTruncated(payload, recievedBytes, 2))
                 {
                     return;
                 }
@@ -623,7 +636,7 @@ class CentralGateway
 
             case 0x07:
                 //Feedback
-                if (IsTruncated(recievedBytes, 2) || IsTruncated(recievedBytes, 2 + payload[1]))
+                if (IsTruncated(payload, recievedBytes, 2) || IsTruncated(payload, recievedBytes, 2 + payload[1]))
                 {
                     return;
                 }
@@ -640,7 +653,7 @@ class CentralGateway
 
             case 0x08:
                 //play area callibrated
-                if (IsTruncated(recievedBytes, 2))
+                if (IsTruncated(payload, recievedBytes, 2))
                 {
                     return;
                 }
@@ -653,7 +666,7 @@ class CentralGateway
 
             case 0x09:
                 //setting mac address asw
-                if (IsTruncated(recievedBytes, 1 + 17))
+                if (IsTruncated(payload, recievedBytes, 1 + 17))
                 {
                     return;
                 }
@@ -667,7 +680,7 @@ class CentralGateway
 
             case 0x0a:
                 //beamer power asw
-                if (IsTruncated(recievedBytes, 2))
+                if (IsTruncated(payload, recievedBytes, 2))
                 {
                     return;
                 }
@@ -689,7 +702,7 @@ class CentralGateway
 
             case 0x0c:
                 //visualise offset
-                if (IsTruncated(recievedBytes, 2))
+                if (IsTruncated(payload, recievedBytes, 2))
                 {
                     return;
                 }
@@ -702,7 +715,7 @@ class CentralGateway
 
             case 0x0d:
                 //visualise ball size
-                if (IsTruncated(recievedBytes, 2))
+                if (IsTruncated(payload, recievedBytes, 2))
                 {
                     return;
                 }
@@ -715,7 +728,7 @@ class CentralGateway
 
             case 0x0e:
                 //visualise dsoft
-                if (IsTruncated(recievedBytes, 2))
+                if (IsTruncated(payload, recievedBytes, 2))
                 {
                     return;
                 }
@@ -741,11 +754,13 @@ class CentralGateway
         }
     }
 
-    private bool IsTruncated(int recievedBytes, int needed)
+    private bool IsTruncated(byte[] payload, int recievedBytes, int needed)
     {
         if (recievedBytes < needed)
         {
             LogIssue("Local Gui recieved incomplete message from central.");
+            _IncompleteMessage = new byte[recievedBytes];
+            Array.Copy(payload, _IncompleteMessage, recievedBytes);
             return true;
         }
         return false;
