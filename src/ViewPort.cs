@@ -55,14 +55,27 @@ public class ViewPort : MonoBehaviour, IPointerClickHandler {
 
     private void Connected(IAsyncResult ar)
     {
-        CameraOutput.EndConnect(ar);
-        AsyncSocketStateContainer container = new AsyncSocketStateContainer();
-        CameraOutput.Client.BeginReceive(container.Buffer, 0, container.Buffer.Length, 0, new AsyncCallback(MessageRecieved), container);
+        try
+        {
+            CameraOutput.EndConnect(ar);
+            AsyncSocketStateContainer container = new AsyncSocketStateContainer();
+            CameraOutput.Client.BeginReceive(container.Buffer, 0, container.Buffer.Length, 0, new AsyncCallback(MessageRecieved), container);
+        }
+        catch (SocketException e)
+        {
+            Debug.Log(e.Message);
+            MenuController.RunMethodOnMainThread(delegate { this.Invoke("Connect", 5f); });
+        }
     }
 
     private void MessageRecieved(IAsyncResult ar) {
         try {
             int recieved = CameraOutput.Client.EndReceive(ar);
+            if (recieved == 0) {
+                CameraOutput.Close();
+                MenuController.RunMethodOnMainThread(delegate { this.Invoke("Connect", 5f); });
+                return;
+            }
             AsyncSocketStateContainer container = (AsyncSocketStateContainer)ar.AsyncState;
 
             ProcessMessage(container.Buffer, recieved);
@@ -72,7 +85,7 @@ public class ViewPort : MonoBehaviour, IPointerClickHandler {
         }
         catch (SocketException) {
             if (!CameraOutput.Connected) {
-                this.Invoke("Connect", 5f);
+                MenuController.RunMethodOnMainThread(delegate { this.Invoke("Connect", 5f); });
             }
         } 
     }
@@ -153,11 +166,11 @@ public class ViewPort : MonoBehaviour, IPointerClickHandler {
             }
 
             //wait for whole image
-            if (_BytesStillExpecting == 0) {
+            if (_BytesStillExpecting == 0 && _SizeBuffer.Count == 0) {
                 //process image
 
                 byte[] b = _FrameBuffer.ToArray();
-                if (b[0] == 137 && b[1] == 80 && b[2] == 78 && b[3] == 71 && b[4] == 13 && b[5] == 10 && b[6] == 26 && b[7] == 10) {
+                if (b.Length >= 8 && b[0] == 137 && b[1] == 80 && b[2] == 78 && b[3] == 71 && b[4] == 13 && b[5] == 10 && b[6] == 26 && b[7] == 10) {
                     bufferCopy = new byte[_FrameBuffer.Count];
                     Array.Copy(b, bufferCopy, _FrameBuffer.Count);
                     _NewFrame = true;

@@ -68,6 +68,19 @@ public class BeamerTests
     }
 
     [Fact]
+    public void TheCameraPictureConnectsAgainAfterTheCentralRestarts()
+    {
+        using var rig = new Rig();
+        rig.Admin();
+        rig.Tap("BT_PlayAreaPanel");
+        rig.Until(() => rig.Logged("camera viewer connected") == 1, "the camera");
+        rig.Central.Dispose();
+        rig.Until(() => rig.Visible("LostContactView"), "the lost contact view");
+        rig.StartCentral();
+        rig.Until(() => rig.Logged("camera viewer connected") == 1, "the camera again");
+    }
+
+    [Fact]
     public void BallSizeButtonsFollowTheDetectionDistance()
     {
         using var rig = new Rig();

@@ -40,8 +40,8 @@ public class ProtocolTests
             typeof(ViewPort).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(port, null);
             return (port.I_CamView.sprite.texture.width, port.I_CamView.sprite.texture.height);
         }
-        Assert.Equal((320, 240), Receive(camera[..20], camera[20..100], camera[100..]));
-        Assert.Equal((64, 32), Receive(title.Concat(Frame(new byte[20])).ToArray()));
+        Assert.Equal((320, 240), Receive(camera[..3], camera[3..100], camera[100..]));
+        Assert.Equal((64, 32), Receive(title.Concat(Frame(new byte[20])).Concat(Frame(new byte[] { 137, 80, 78 })).ToArray()));
         Assert.Equal((320, 240), Receive(camera));
         UnityEngine.Object.Destroy(port.gameObject);
     }
