@@ -58,6 +58,10 @@ public class MenuTests
         grid.AddItems(Items(5));
         float[] rows = Rows();
         Assert.True(rows[0] == rows[1] && rows[2] == rows[4] && rows[1] > rows[2]);
+        grid.Clear();
+        grid.MinAnchors = new Vector2(0.5f, 0);
+        grid.AddItems(Items(2));
+        Assert.Equal(1 - grid.Items[1].GetComponent<RectTransform>().anchorMax.x, grid.Items[0].GetComponent<RectTransform>().anchorMin.x - 0.5f, 5);
         UnityEngine.Object.Destroy(grid.gameObject);
     }
 

@@ -109,9 +109,9 @@ public class ScalingGridLayout : MonoBehaviour {
 		for (int i = 0; i < items.Count; i++) {
 			RectTransform rt = items[i].GetComponent<RectTransform>();
 			
-			rt.anchorMin = new Vector2(hOffset + (i * (width + vSpacing)), (maxLaneAnchors.y - minLaneAnchors.y - height)/2 + minLaneAnchors.y);
+			rt.anchorMin = new Vector2(minLaneAnchors.x + hOffset + (i * (width + vSpacing)), (maxLaneAnchors.y - minLaneAnchors.y - height)/2 + minLaneAnchors.y);
 			
-			rt.anchorMax = new Vector2(hOffset + (i * (width + vSpacing)) + width, maxLaneAnchors.y - (maxLaneAnchors.y - minLaneAnchors.y - height)/2);
+			rt.anchorMax = new Vector2(minLaneAnchors.x + hOffset + (i * (width + vSpacing)) + width, maxLaneAnchors.y - (maxLaneAnchors.y - minLaneAnchors.y - height)/2);
 			
 			rt.offsetMin = new Vector2(0, 0);
 			rt.offsetMax = new Vector2(0, 0);
