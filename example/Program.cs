@@ -33,9 +33,13 @@ while (true)
     string line;
     while (now >= waitUntil && lines.TryDequeue(out line))
     {
-        string[] words = line.Trim().Split(' ');
-        if (words[0] == "quit") Environment.Exit(0);
-        if (words[0] == "wait") waitUntil = now + double.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length > 0 && words[0] == "quit") Environment.Exit(0);
+        if (words.Length > 0 && words[0] == "wait")
+        {
+            if (words.Length > 1 && double.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double seconds)) waitUntil = now + seconds;
+            else Console.WriteLine("usage: wait SECONDS");
+        }
         else if (Player.Do(scene, line) is string output) Console.WriteLine(output);
     }
     if (done && lines.IsEmpty && now >= waitUntil) Environment.Exit(0);
