@@ -9,7 +9,7 @@ using UnityEngine;
 public class AsyncSocketStateContainer
 {
     public const int BufferSize = 65536;
-    public byte[] Buffer = new byte[65536];
+    public byte[] Buffer = new byte[BufferSize];
 }
 
 class CentralGateway
