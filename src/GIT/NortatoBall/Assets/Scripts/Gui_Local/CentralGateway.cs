@@ -483,11 +483,11 @@ class CentralGateway
     void RecieveMessage(System.IAsyncResult result)
     {
         AsyncSocketStateContainer state = (AsyncSocketStateContainer)result.AsyncState;
-        int msg = 0;
+        int recievedBytes = 0;
 
         try
         {
-            msg = _Central.Client.EndReceive(result);
+            recievedBytes = _Central.Client.EndReceive(result);
         }
         catch (SocketException e)
         {
@@ -504,9 +504,9 @@ class CentralGateway
             return;
         }
 
-        if (msg > 0)
+        if (recievedBytes > 0)
         {
-            ProcessMessage(state.Buffer, msg);
+            ProcessMessage(state.Buffer, recievedBytes);
         }
         else
         {
@@ -574,16 +574,16 @@ class CentralGateway
                 {
                     return;
                 }
-                byte[] betterlist = new byte[structureLength];
+                byte[] structure = new byte[structureLength];
 
-                Array.Copy(payload, 3, betterlist, 0, betterlist.Length);
+                Array.Copy(payload, 3, structure, 0, structure.Length);
 
                 MenuController.RunMethodOnMainThread(delegate
                 {
-                    MenuController.Instance.RecieveMenuStructure(betterlist);
+                    MenuController.Instance.RecieveMenuStructure(structure);
                 });
 
-                usedBytes += 2 + betterlist.Length;
+                usedBytes += 2 + structure.Length;
                 break;
 
             case 0x04: //callibration succsessful
